@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class WorldAudioManager : MonoBehaviour {
+	void Start () {
+		
+	}
+	
+	void Update () {
+		
+	}
+}

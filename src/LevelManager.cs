@@ -965,11 +965,11 @@ public class LevelManager : MonoBehaviour
 			float count = Mathf.Round (powerupCountDown);
 			if (count <= 0) {
 				powerupSelection.SetActive (false);
-				StartGame ();
-				// StartGame has just set gameStarted, so this sound call never runs here.
+				// Checked before StartGame sets gameStarted, so the start sound plays once here.
 				if (!gameStarted) {
 					_audioManager.StartYiha ();
 				}
+				StartGame ();
 			} 
 
 			powerupCountDownText.text = "" + count; 

@@ -429,18 +429,16 @@ SceneManager.LoadSceneAsync("levelloader");
 		stat_plays.text = stat_temp_plays.ToString();
 		
 		int stat_temp_wins = PlayerPrefs.GetInt ("Wins");
-		// These labels append with +=, so every call to ShowStats adds the number again after the
-		// previous text. Plays and jumps are set with = instead.
-		stat_wins.text += stat_temp_wins.ToString();
+		stat_wins.text = stat_temp_wins.ToString();
 		
 		int stat_temp_deaths = PlayerPrefs.GetInt ("Deaths");
-		stat_deaths.text += stat_temp_deaths.ToString();
+		stat_deaths.text = stat_temp_deaths.ToString();
 		
 		int stat_temp_crystals = PlayerPrefs.GetInt ("Crystals_total");
-		stat_crystals.text += stat_temp_crystals.ToString();
+		stat_crystals.text = stat_temp_crystals.ToString();
 		
 		int stat_temp_powerup = PlayerPrefs.GetInt ("Powerups_total");
-		stat_powerup.text += stat_temp_powerup.ToString();
+		stat_powerup.text = stat_temp_powerup.ToString();
 		
 		int totalStarsOnLevel = 0;
 		//Extract scores for each level and add them together to get more sophisticated stats
@@ -453,13 +451,13 @@ SceneManager.LoadSceneAsync("levelloader");
 			
 		}
 		// The total of 24 is hard-coded to match the loop bound above.
-		stat_levels.text +=  totalStarsOnLevel.ToString()+ "/24";
+		stat_levels.text =  totalStarsOnLevel.ToString()+ "/24";
 		
 		
 		
 		int stat_temp_stars = PlayerPrefs.GetInt ("Stars");
 		// 72 is 24 levels times 3 stars.
-		stat_stars.text +=stat_temp_stars.ToString()+ "/72";
+		stat_stars.text =stat_temp_stars.ToString()+ "/72";
 		
 		
 		//Check jump stats
@@ -494,8 +492,8 @@ SceneManager.LoadSceneAsync("levelloader");
 		}
 		
 		
-		stat_tummies.text += stat_temp_tummies.ToString() + "/20";
-		stat_trails.text += stat_temp_trails.ToString() + "/10";
+		stat_tummies.text = stat_temp_tummies.ToString() + "/20";
+		stat_trails.text = stat_temp_trails.ToString() + "/10";
 		
 		
 	}
@@ -1016,10 +1014,9 @@ Debug.Log("tummyLog:: leaderboard " +Social.localUser.userName);
 		rewardCrystalsNumber = UnityEngine.Random.Range(1000,3000);
 		textRewardCrystal.text = rewardCrystalsNumber.ToString();
 		freeCrystalsPanel.SetActive(true);
-		// The labels refresh before update_stats adds the reward, so they may still show the old
-		// balance.
-		UpdateCurrentCrystalsAndShards();
 		StatsManager.update_stats("Crystals",rewardCrystalsNumber);
+		// The labels refresh after update_stats adds the reward, so they show the new balance.
+		UpdateCurrentCrystalsAndShards();
 		GameAnalytics.NewResourceEvent (GAResourceFlowType.Source, "Crystals", rewardCrystalsNumber, "Reward", "CrystalsWon");
 	}
 	

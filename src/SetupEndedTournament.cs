@@ -55,6 +55,8 @@ public class SetupEndedTournament : MonoBehaviour
 	{
 		_amazonTournament = GameObject.Find("StatsManager").GetComponent<AmazonTournament>();
 		StartCoroutine ("GetTournamentInfo");
+		// The match id is what LoadLeaderboard asks for.
+		StartCoroutine ("GetMatches");
 	}
 
 	IEnumerator GetTournamentInfo () 

@@ -53,6 +53,7 @@ public class SetupPrize : MonoBehaviour
 					prizeDescription.text = myResults ["description"].Value;
 					prizeImageString = myResults ["imageUrl"].Value;
 					vendorSku = myResults ["vendorSku"].Value;
+					StartCoroutine ("LoadImage");
 				}
 			}
 		}

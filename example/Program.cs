@@ -15,6 +15,8 @@ public static class Host
 	public static void Start (string prefsFile = null)
 	{
 		Engine.Reset ();
+		IronSource.Agent = new IronSource ();
+		SavedGames.snapshots.Clear ();
 		if (prefsFile != null) PlayerPrefs.Load (prefsFile);
 		TournamentServer.Start ();
 		Scenes.Register ();

@@ -214,8 +214,8 @@ public static class Scenes
 		Make ("TutorialTips", tag: "Tutorial_Tips").AddComponent<Animator> ();
 		GameObject tipTexts = Make ("TutorialTipsText", tag: "Tutorial_Tips_Text");
 		Make ("mainTip", tipTexts).AddComponent<Text> ().text = "Tap to jump";
-		foreach (GameObject tip in Row ("tip", 3, tipTexts, false, typeof (Text)))
-			tip.GetComponent<Text> ().text = "Tip " + tip.name;
+		for (int i = 1; i <= 3; i++)
+			Make ("tip" + i, tipTexts, false).AddComponent<Text> ().text = "Tip " + i;
 
 		GameObject camera = Make ("MainCamera");
 		camera.AddComponent<Camera> ();

@@ -1,6 +1,7 @@
 // Stand-in for the SimpleJSON library: the members the game calls, with the parsing handed to
 // System.Text.Json.Nodes. A missing member reads as an empty node, so chained look-ups never throw.
 using System.Globalization;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
@@ -52,7 +53,7 @@ namespace SimpleJSON
 		/// </summary>
 		public override string ToString ()
 		{
-			return node == null ? string.Empty : node.ToJsonString ();
+			return node == null ? string.Empty : node.ToJsonString (new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
 		}
 
 		public static bool operator == (JSONNode a, object b)

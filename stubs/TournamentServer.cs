@@ -7,6 +7,8 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.Encodings.Web;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 using UnityEngine.Networking;
 
@@ -105,7 +107,7 @@ public static class TournamentServer
 
 	static HostResponse Reply (int status, JsonNode body)
 	{
-		return new HostResponse { status = status, body = Encoding.UTF8.GetBytes (body.ToJsonString ()) };
+		return new HostResponse { status = status, body = Encoding.UTF8.GetBytes (body.ToJsonString (new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping })) };
 	}
 
 	static HostResponse Error (int status, string message)

@@ -182,6 +182,7 @@ namespace UnityEngine
 			GameObject source = original as GameObject ?? ((Component)(object)original).gameObject;
 			Dictionary<object, object> map = new Dictionary<object, object> ();
 			GameObject clone = source.CloneInto (map);
+			clone.name = source.name + "(Clone)";
 			if (parent != null) clone.transform.SetParent (parent, false);
 			foreach (var pair in map.ToList ())
 				if (pair.Key is Component from && !(from is Transform)) CopyFields (from, (Component)pair.Value, map);

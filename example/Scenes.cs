@@ -246,14 +246,11 @@ public static class Scenes
 			c.backgrounds = new [] { level.Background1.transform, level.Background2.transform };
 			c.backgroundWidth = 20;
 		});
-		Add<MoveBackGround> (Make ("FrontTrigger"), t => {
-			t.myRole = "Front";
-			t.backgrounds = backgrounds;
-		});
-		Add<MoveBackGround> (Make ("BackTrigger"), t => {
-			t.myRole = "Back";
-			t.backgrounds = backgrounds;
-		});
+		foreach (string role in new [] { "Front", "Back" })
+			Add<MoveBackGround> (Make (role + "Trigger"), t => {
+				t.myRole = role;
+				t.backgrounds = backgrounds;
+			});
 	}
 
 	/// <summary>

@@ -52,6 +52,22 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void LevelStart_TheWorldFollowsTheLevelNumber ()
+	{
+		Play.Menu ();
+		foreach (var (number, world, sprite, sky) in new [] { (15, "World1", "level_1_", 74f), (16, "World2", "level_2_", 112f), (31, "World3", "level_3_", 241f), (99, "World2", "level_2_", 112f) })
+		{
+			Play.Do ("level " + number, "wait 3.1");
+			LevelManager level = Play.Get<LevelManager> ();
+			Assert.Equal (world, level.currentWorld);
+			Assert.StartsWith (sprite, level.WaterBackground2.GetComponent<SpriteRenderer> ().sprite.name);
+			Assert.Equal (sky / 255f, level.mainCamera.backgroundColor.r, 3);
+			Assert.Equal (number == 15 || number == 99, level.timeAttack);
+			Assert.Equal (number == 15, Play.Get<Platformer2DUserControl> ().StaminaTimer == 30f);
+		}
+	}
+
+	[Fact]
 	public void LevelStart_TimeAttackWithPowerUpsCountsDownTheMenuThenRunsFaster ()
 	{
 		Play.Menu ();

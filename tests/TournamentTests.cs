@@ -119,6 +119,7 @@ public class TournamentTests
 		Entry ("winter-cup").SetupTournamentOrEnterMatch ();
 		Play.Do ("wait 6.3");
 		Assert.True (Play.Get<LevelManager> ().tournamentmode);
+		Assert.False (Tournaments.tournamentCanvas.GetComponent<Canvas> ().enabled);
 		Play.Get<Platformer2DUserControl> ().StaminaTimer = 0.1f;
 		Play.Do ("wait 0.2", "call LevelManager.ShowLeaderboard", "wait 0.1");
 		Assert.Equal ("3", Play.Get<SetupLeaderBoardElement> (r => r.isCurrentPlayer).ranknumber.text);

@@ -167,11 +167,6 @@ namespace UnityEngine
 			go.transform.root.gameObject.persistent = true;
 		}
 
-		public static T Instantiate<T> (T original) where T : Object
-		{
-			return Instantiate (original, null);
-		}
-
 		public static T Instantiate<T> (T original, Vector3 position, Quaternion rotation) where T : Object
 		{
 			return Instantiate (original, null);
@@ -246,10 +241,6 @@ namespace UnityEngine
 			transform = new Transform { gameObject = this };
 			components.Add (transform);
 			Engine.objects.Add (this);
-		}
-
-		public GameObject () : this ("New Game Object")
-		{
 		}
 
 		public GameObject gameObject => this;
@@ -351,7 +342,6 @@ namespace UnityEngine
 	{
 		public GameObject gameObject { get; internal set; }
 		public Transform transform => gameObject.transform;
-		public string tag => gameObject.tag;
 
 		public T GetComponent<T> ()
 		{
@@ -371,11 +361,6 @@ namespace UnityEngine
 		public T GetComponentInParent<T> ()
 		{
 			return gameObject.GetComponentInParent<T> ();
-		}
-
-		public bool CompareTag (string value)
-		{
-			return gameObject.CompareTag (value);
 		}
 	}
 
@@ -447,18 +432,15 @@ namespace UnityEngine
 		internal IEnumerator routine;
 		internal int lastFrame = -1;
 		internal float resumeAt;
-		internal Coroutine inner;
-		internal bool done;
 
 		internal bool Ready ()
 		{
-			return Time.time >= resumeAt && (inner == null || inner.done);
+			return Time.time >= resumeAt;
 		}
 
 		internal void Advance ()
 		{
 			lastFrame = Engine.frame;
-			inner = null;
 			try
 			{
 				if (!routine.MoveNext ())
@@ -474,13 +456,10 @@ namespace UnityEngine
 				return;
 			}
 			if (routine.Current is WaitForSeconds w) resumeAt = Time.time + w.seconds - 0.0001f;
-			else if (routine.Current is Coroutine c) inner = c;
-			else if (routine.Current is IEnumerator e) inner = owner.StartCoroutine (e);
 		}
 
 		void Finish ()
 		{
-			done = true;
 			Engine.coroutines.Remove (this);
 		}
 	}
@@ -497,8 +476,6 @@ namespace UnityEngine
 
 	public class AsyncOperation
 	{
-		public bool isDone = true;
-		public float progress = 1;
 	}
 
 	[AttributeUsage (AttributeTargets.Field, AllowMultiple = true)]
@@ -598,11 +575,7 @@ namespace UnityEngine
 
 	public enum TouchPhase
 	{
-		Began,
-		Moved,
-		Stationary,
-		Ended,
-		Canceled
+		Began
 	}
 
 	public struct Touch
@@ -1098,7 +1071,6 @@ namespace UnityEngine.Networking
 		public DownloadHandler downloadHandler = new DownloadHandler ();
 		public bool isNetworkError;
 		public string error;
-		public long responseCode;
 		Dictionary<string, string> headers = new Dictionary<string, string> ();
 
 		public static UnityWebRequest Get (string url)
@@ -1114,7 +1086,6 @@ namespace UnityEngine.Networking
 		public AsyncOperation Send ()
 		{
 			HostResponse r = WebHosts.Send ("GET", url, headers, null);
-			responseCode = r.status;
 			isNetworkError = r.status == 0;
 			error = r.error;
 			downloadHandler.text = r.Text ?? string.Empty;

@@ -18,6 +18,7 @@ public static class Host
 		IronSource.Agent = new IronSource ();
 		SavedGames.snapshots.Clear ();
 		if (prefsFile != null) PlayerPrefs.Load (prefsFile);
+		TournamentServer.stateFile = prefsFile == null ? null : prefsFile + ".server.json";
 		TournamentServer.Start ();
 		Scenes.Register ();
 		SceneManager.LoadScene ("VideoScene");
@@ -139,5 +140,6 @@ public static class Program
 			Host.Do (line);
 		}
 		PlayerPrefs.Save ();
+		TournamentServer.Save ();
 	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for the online tournament service (host api.amazonpinata.com), answered in-process
 // through the engine stand-in's web hosts. Its tournaments and prizes come from tournaments.json;
 // it keeps players, sessions, one match per tournament and player, scores and awarded prizes.
+// Where the host names a stateFile, its tournaments, players and matches are kept there between runs.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,6 +11,7 @@ using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.Json.Serialization;
 using UnityEngine.Networking;
 
 public static class TournamentServer
@@ -18,6 +20,7 @@ public static class TournamentServer
 	const string BlankPng = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR4nGP4//8/AwAI/AL+p5qgoAAAAABJRU5ErkJggg==";
 
 	public static string gameApiKey;
+	public static string stateFile;
 
 	class Tournament
 	{
@@ -44,11 +47,19 @@ public static class TournamentServer
 		public List<JsonObject> awarded = new List<JsonObject> ();
 	}
 
+	class State
+	{
+		public List<Tournament> tournaments;
+		public List<Player> players;
+		public List<Match> matches;
+	}
+
 	static List<Tournament> tournaments;
 	static JsonObject prizes;
 	static List<Player> players;
 	static Dictionary<string, (Player player, string key)> sessions;
 	static List<Match> matches;
+	static readonly JsonSerializerOptions stateOptions = new JsonSerializerOptions { IncludeFields = true, ReferenceHandler = ReferenceHandler.Preserve };
 
 	public static void Start ()
 	{
@@ -70,7 +81,22 @@ public static class TournamentServer
 			prizeBundles = t ["prizeBundles"].DeepClone ().AsArray (),
 			rivals = t ["rivals"].AsArray ().Select (r => ((string)r ["name"], (int)r ["score"])).ToList ()
 		}).ToList ();
+		if (stateFile != null && File.Exists (stateFile))
+		{
+			State kept = JsonSerializer.Deserialize<State> (File.ReadAllText (stateFile), stateOptions);
+			tournaments = kept.tournaments;
+			players = kept.players;
+			matches = kept.matches;
+		}
 		WebHosts.Register (Host, Handle);
+	}
+
+	/// <summary>
+	/// Writes the tournaments, players and matches to the stateFile, where the host names one.
+	/// </summary>
+	public static void Save ()
+	{
+		if (stateFile != null) File.WriteAllText (stateFile, JsonSerializer.Serialize (new State { tournaments = tournaments, players = players, matches = matches }, stateOptions));
 	}
 
 	/// <summary>

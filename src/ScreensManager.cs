@@ -745,7 +745,7 @@ Debug.Log("tummyLog:: leaderboard " +Social.localUser.userName);
 			// A new skin is selected at once, which also saves it as currentskin.
 			UpdateSelected(number);
 
-			currentTummiesCrystals.text = "" + crystals;
+			UpdateCurrentCrystalsAndShards();
 			AudioManagerObject.GetComponent<AudioManager>().TummyBought();
 
 			if (StatsManager.store_id == "google") {

@@ -46,7 +46,7 @@ public class SetupEndedTournament : MonoBehaviour
 	AmazonTournament _amazonTournament;
 	public string matchId;
 	string accessKey;
-	public string[] prizes;
+	public string[] prizes = new string[0];
     public string leaderboardID;
     public string status = "ended";
 
@@ -98,8 +98,8 @@ public class SetupEndedTournament : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Clears the shared prize panel, then adds one SetupPrize per id; needs prizes loaded first or
-	/// prizes.Length throws.
+	/// Clears the shared prize panel, then adds one SetupPrize per id; before prizes load the panel
+	/// opens empty.
 	/// </summary>
 	public void ShowPrizes () 
 	{

@@ -102,7 +102,7 @@ public class SetupLeaderBoardElement : MonoBehaviour
     public void ClaimPrize ()
     {
         ClaimPrizeButton.SetActive(false);
-		string url = "https://api.amazonpinata.com/v1/"+"/prizes/claim";
+		string url = "https://api.amazonpinata.com/v1/"+"prizes/claim";
 
 		for (int i = 0; i < myprize.Count; i++) 
 		{

@@ -58,7 +58,7 @@ public class SetupPlayerTournament : MonoBehaviour
 	AmazonTournament _amazonTournament;
 	public string matchId;
 	string accessKey;
-	public string[] prizes;
+	public string[] prizes = new string[0];
 	public string leaderboardID;
 	public string accesKeyForTournament;
     public string status = "active";
@@ -116,18 +116,17 @@ public class SetupPlayerTournament : MonoBehaviour
                     tournamentTitle.text = _tournamentTitle;
 
 					var numberOfPrizeBundles = myResults ["prizeBundles"].Count;
-					prizes = new string[numberOfPrizeBundles];
+					List<string> prizeIds = new List<string> ();
 					for (int i = 0; i < numberOfPrizeBundles; i++) 
 					{
-						// Each bundle's id array is flattened to text and stripped of brackets and
-						// the outer quotes, so a bundle with several ids keeps the inner ","
-						// separators.
-						string ss = myResults ["prizeBundles"] [i] ["prizeIds"].ToString ();
-						ss = ss.Trim ('[');
-						ss = ss.Trim (']');
-						ss = ss.Trim ('"');
-						prizes [i] = ss;
+						// Every id of every bundle is one prize; ToString keeps the JSON quotes,
+						// which ShowPrizes trims.
+						for (int j = 0; j < myResults ["prizeBundles"] [i] ["prizeIds"].Count; j++) 
+						{
+							prizeIds.Add (myResults ["prizeBundles"] [i] ["prizeIds"] [j].ToString ());
+						}
 					}
+					prizes = prizeIds.ToArray ();
 
 					// Runs only after a successful parse, so join or play buttons are left as they
 					// were on failure.
@@ -193,7 +192,7 @@ public class SetupPlayerTournament : MonoBehaviour
     public void CheckTournamentStatus()
     {
         // GetTournamentInfo takes no parameters; the tournament comes from the tournamentID field.
-        StartCoroutine("GetTournamentInfo", tournamentID);
+        StartCoroutine("GetTournamentInfo");
     }
 
 	public void ShowPrizes () 

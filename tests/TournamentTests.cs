@@ -33,7 +33,11 @@ public class TournamentTests
 	[Fact]
 	public void TournamentScreen_ListsEntriesWithTimersAndPrizes ()
 	{
-		OpenTournaments ();
+		Play.Menu ();
+		Play.Do ("call ScreensManager.LoadTournamentCanvas");
+		Play.Get<SetupEndedTournament> ().ShowPrizes ();
+		Assert.True (Tournaments.prizesMainCanvas.GetComponent<Canvas> ().enabled);
+		Play.Do ("wait 0.2");
 		Assert.True (Tournaments.tournamentCanvas.GetComponent<Canvas> ().enabled);
 		Assert.Equal ("Winter Cup", Entry ("winter-cup").tournamentTitle.text);
 		Assert.True (Entry ("spring-cup").startsIn.activeSelf);
@@ -51,6 +55,9 @@ public class TournamentTests
 		Assert.Equal ("A 5 dollar gift card", prize.prizeDescription.text);
 		Assert.Equal ("gift-card.png", prize.prizeImage.sprite.name);
 		Assert.True (Tournaments.prizesMainCanvas.GetComponent<Canvas> ().enabled);
+		Entry ("spring-cup").ShowPrizes ();
+		Play.Do ("wait 0.1");
+		Assert.Equal (new [] { "Gift card", "Crystal pack" }, Object.FindObjectsOfType<SetupPrize> ().Select (p => p.prizeTitle.text));
 
 		Play.Do ("end winter-cup");
 		Entry ("winter-cup").CheckTournamentStatus ();

@@ -68,7 +68,7 @@ public class SetupEndedTournament : MonoBehaviour
 			request.SetRequestHeader ("session-Id", _amazonTournament.sessionId);
 			request.SetRequestHeader ("x-api-key", _amazonTournament.sessionApiKey);
 			yield return request.Send ();
-			// On a network error the labels keep their previous text and prizes stays null.
+			// On a network error the labels keep their previous text and prizes stays empty.
 			if (request.isNetworkError) 
 			{
 				//Do nothing
@@ -103,7 +103,6 @@ public class SetupEndedTournament : MonoBehaviour
 	/// </summary>
 	public void ShowPrizes () 
 	{
-		var poom  = StatsManager.THE_INSTANCE.GetComponent<AmazonTournament>().prizesParent.transform.childCount;
 			foreach (Transform child in StatsManager.THE_INSTANCE.GetComponent<AmazonTournament>().prizesParent.transform)
 			{
 				// Destroy is deferred to frame end, so old children still exist while new ones are
@@ -118,7 +117,7 @@ public class SetupEndedTournament : MonoBehaviour
 		{
 			var myprize = prizes [i];
 			myprize = myprize.Trim ('"');
-			GameObject el = (GameObject)Instantiate (prizePrefab, new Vector3 (0, 0, 0), Quaternion.identity);
+			GameObject el = Instantiate (prizePrefab, new Vector3 (0, 0, 0), Quaternion.identity);
 			el.GetComponent<SetupPrize> ().prizeID = myprize;
             // false keeps the prefab's local layout rather than its world position.
             el.transform.SetParent (prizesParent.transform, false);
@@ -149,23 +148,22 @@ public class SetupEndedTournament : MonoBehaviour
 				// Checked after parsing, so an empty body is still parsed first.
 				if (request.downloadHandler.text != string.Empty && request.downloadHandler.text != null) 
 				{
-					var tournamentsObj = myResults ["matches"];
-					var numberOfTournaments = myResults ["matches"].Count;
+					var numberOfMatches = myResults ["matches"].Count;
 					bool found = false;
-					int dex = 0;
+					int index = 0;
 
-					for (int i = 0; i < numberOfTournaments; i++) 
+					for (int i = 0; i < numberOfMatches; i++) 
 					{
 						if (tournamentID == myResults ["matches"] [i] ["tournamentId"].Value) 
 						{
 							found = true;
-							dex = i;
+							index = i;
 						}
 					}
 
 					if (found) 
 					{
-						matchId = myResults ["matches"] [dex] ["matchId"].Value;
+						matchId = myResults ["matches"] [index] ["matchId"].Value;
 					}
 				}
 			}

@@ -76,7 +76,6 @@ public class SetupLeaderBoardElement : MonoBehaviour
 
 				if (request.downloadHandler.text != string.Empty && request.downloadHandler.text != null) 
 				{
-					SimpleJSON.JSONNode tournament = myResults ["tournamentDetails"];
 					SimpleJSON.JSONArray awardedPrizes = myResults["awardedPrizes"].AsArray;
 					int numberOfPrizes = awardedPrizes.Count;
 
@@ -102,7 +101,7 @@ public class SetupLeaderBoardElement : MonoBehaviour
     public void ClaimPrize ()
     {
         ClaimPrizeButton.SetActive(false);
-		string url = "https://api.amazonpinata.com/v1/"+"prizes/claim";
+		string url = BASE_API_URL + "prizes/claim";
 
 		for (int i = 0; i < myprize.Count; i++) 
 		{
@@ -121,17 +120,17 @@ public class SetupLeaderBoardElement : MonoBehaviour
 		postHeader.Add("session-Id",_amazonTournament.sessionId);
 
 		// Builds {"awardedPrizeIds":["a","b"]} by hand; this relies on each id keeping its quotes.
-		string myD =  "{";
-		myD += "\"awardedPrizeIds\"";
-		myD += ":";
-		myD += "[";
-		myD += claimingID;
-		myD += "]";
-		myD += "}";
+		string postData =  "{";
+		postData += "\"awardedPrizeIds\"";
+		postData += ":";
+		postData += "[";
+		postData += claimingID;
+		postData += "]";
+		postData += "}";
 
-		Debug.Log("claim post data is " + myD);
+		Debug.Log("claim post data is " + postData);
 
-		var data = System.Text.Encoding.UTF8.GetBytes(myD);
+		var data = System.Text.Encoding.UTF8.GetBytes(postData);
 
 		www = new WWW(url, data, postHeader);
 		StartCoroutine(WaitForRequest(www, "claim"));
@@ -157,15 +156,13 @@ public class SetupLeaderBoardElement : MonoBehaviour
 				var prizes = prizeJSON ["prizes"];
 				for (int i = 0; i < prizes.Count; i++) 
 				{
-					var epi = prizeJSON ["prizes"] [i] ["encryptedPrizeInfo"].ToString();
-					var pit = prizeJSON ["prizes"] [i] ["prizeInfoType"].ToString();
-					var statusS = prizeJSON ["prizes"] [i] ["status"].ToString();
-					epi = epi.Trim ('"');
-					pit = pit.Trim ('"');
-					statusS = statusS.Trim ('"');
+					var encryptedPrizeInfo = prizeJSON ["prizes"] [i] ["encryptedPrizeInfo"].ToString();
+					var prizeInfoType = prizeJSON ["prizes"] [i] ["prizeInfoType"].ToString();
+					encryptedPrizeInfo = encryptedPrizeInfo.Trim ('"');
+					prizeInfoType = prizeInfoType.Trim ('"');
 					// Each claimed prize's info and its type go to DecryptPrize with quotes
 					// trimmed.
-					_amazonTournament.DecryptPrize (epi, pit);
+					_amazonTournament.DecryptPrize (encryptedPrizeInfo, prizeInfoType);
 					_amazonTournament.prizesMainCanvas.GetComponent<Canvas> ().enabled = true;
 				}
 			}

@@ -148,8 +148,8 @@ public class SetupPlayerTournament : MonoBehaviour
     /// </summary>
     public void SetupTimers()
     {
-        DateTime universityReference = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-        TimeSpan timeSinceRef = DateTime.UtcNow - universityReference;
+        DateTime unixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+        TimeSpan timeSinceRef = DateTime.UtcNow - unixEpoch;
         int secondsSinceReferenceDate = (int)timeSinceRef.TotalSeconds;
 
         timerCountDown = GetComponentInChildren<CountDownTimer>();
@@ -197,7 +197,6 @@ public class SetupPlayerTournament : MonoBehaviour
 
 	public void ShowPrizes () 
 	{
-		var poom  = StatsManager.THE_INSTANCE.GetComponent<AmazonTournament>().prizesParent.transform.childCount;
 			foreach (Transform child in StatsManager.THE_INSTANCE.GetComponent<AmazonTournament>().prizesParent.transform)
 			{
 				Destroy(child.gameObject);
@@ -210,7 +209,7 @@ public class SetupPlayerTournament : MonoBehaviour
 		{
 			var myprize = prizes [i];
 			myprize = myprize.Trim ('"');
-			GameObject el = (GameObject)Instantiate (prizePrefab, new Vector3 (0, 0, 0), Quaternion.identity);
+			GameObject el = Instantiate (prizePrefab, new Vector3 (0, 0, 0), Quaternion.identity);
 			el.GetComponent<SetupPrize> ().prizeID = myprize;
 			el.transform.SetParent (prizesParent.transform, false);
             el.SetActive (true);
@@ -241,17 +240,16 @@ public class SetupPlayerTournament : MonoBehaviour
 
 				if (request.downloadHandler.text != string.Empty && request.downloadHandler.text != null) 
 				{
-					var tournamentsObj = myResults ["playerMatches"];
-					var numberOfTournaments = myResults ["playerMatches"].Count;
+					var numberOfMatches = myResults ["playerMatches"].Count;
 					bool found = false;
-					int dex = 0;
+					int index = 0;
 
-					for (int i = 0; i < numberOfTournaments; i++) 
+					for (int i = 0; i < numberOfMatches; i++) 
 					{
 						if (tournamentID == myResults ["playerMatches"] [i] ["tournamentId"].Value) 
 						{
 							found = true;
-							dex = i;
+							index = i;
 							// Leaderboard opens only once the player has a match here.
 							leaderBoardButton.SetActive(true);
 						}
@@ -259,7 +257,7 @@ public class SetupPlayerTournament : MonoBehaviour
 
 					if (found) 
 					{
-						matchId = myResults ["playerMatches"] [dex] ["matchId"].Value;
+						matchId = myResults ["playerMatches"] [index] ["matchId"].Value;
 						playTournamentButton.SetActive (true);
 						joinTournamentButton.SetActive (false);
 						// Attempts are loaded only after matchId is set, since the request uses

@@ -28,10 +28,10 @@ public class SetupPrize : MonoBehaviour
 		_amazonTournament = GameObject.Find("StatsManager").GetComponent<AmazonTournament>();
 		// prizeID must be set before Start, which happens when ShowPrizes assigns it right after
 		// Instantiate.
-		StartCoroutine ("GetTournamentInfo", prizeID);
+		StartCoroutine ("GetPrizeInfo", prizeID);
 	}
 
-	IEnumerator GetTournamentInfo (string prizeID) 
+	IEnumerator GetPrizeInfo (string prizeID) 
 	{
         var requestPath = BASE_API_URL + API_PRIZES + prizeID;
         using (UnityWebRequest request = UnityWebRequest.Get (requestPath)) 

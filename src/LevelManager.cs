@@ -79,7 +79,7 @@ public class LevelManager : MonoBehaviour
 	public string currentLevelInfo;
 	public int currentLevel;
 	public string currentLevelString;
-	int intstarsCount;
+	int starsCount;
 
 
 	public int Jumps_level, Crystals_level, Powerups_level, Revives_level;
@@ -514,23 +514,23 @@ public class LevelManager : MonoBehaviour
 		deathMenu.SetActive(true);
 		staminaBar.SetActive(false);
 
-		string rember=string.Empty,player=string.Empty;
+		string winsKey=string.Empty,playsKey=string.Empty;
 		// These keys rebuild the "Level.{0:000}" format by hand. A two-digit level becomes
 		// "Level.0NN", and level 99 becomes "Level.099".
 		if (currentLevel < 10) {
-			rember = "Level.00"+currentLevelString+".Wins";
-			player = "Level.00"+currentLevelString+".Plays";
+			winsKey = "Level.00"+currentLevelString+".Wins";
+			playsKey = "Level.00"+currentLevelString+".Plays";
 		} else {
-			rember = "Level.0"+currentLevelString+".Wins";
-			player = "Level.0"+currentLevelString+".Plays";
+			winsKey = "Level.0"+currentLevelString+".Wins";
+			playsKey = "Level.0"+currentLevelString+".Plays";
 		}
 
-		int l = PlayerPrefs.GetInt (rember);
-		int r = PlayerPrefs.GetInt (player);
+		int wins = PlayerPrefs.GetInt (winsKey);
+		int plays = PlayerPrefs.GetInt (playsKey);
 
 		// The skip offer appears only when the level has never been won and its play count is a
 		// multiple of 10. The tournament level never gets it.
-		if (l == 0 && r%10 == 0) {
+		if (wins == 0 && plays%10 == 0) {
 			StatsManager.levelNum = currentLevel;
 			if (currentLevel != 99) {
 				StatsManager.ShowPanel ("Skip this level?", "Need some help? Would you like to skip this level?", true, false, true, string.Empty, "skiplevel");
@@ -575,7 +575,7 @@ public class LevelManager : MonoBehaviour
 			_audioManager.LevelCompleted ();
 			_scoreManager.FinalScore (Crystals_level, crystalsPerLevel);
 
-			intstarsCount = _scoreManager.starsToGive;
+			starsCount = _scoreManager.starsToGive;
 
 			StatsManager.update_stats ("Wins", 0);
 			StatsManager.update_stats ("Jumps", Jumps_level);
@@ -583,19 +583,18 @@ public class LevelManager : MonoBehaviour
 
 			PlayerPrefs.SetInt ("Jumps_level", Jumps_level);
 
-			int playcountss = PlayerPrefs.GetInt (currentLevelInfo + ".Plays");
-			int eachcount = PlayerPrefs.GetInt (currentLevelInfo + ".Wins");
+			int plays = PlayerPrefs.GetInt (currentLevelInfo + ".Plays");
+			int wins = PlayerPrefs.GetInt (currentLevelInfo + ".Wins");
 
-			eachcount++;
-			PlayerPrefs.SetInt (currentLevelInfo + ".Wins", eachcount);
+			wins++;
+			PlayerPrefs.SetInt (currentLevelInfo + ".Wins", wins);
 
-			float x = _playerUserController.StaminaTimer;
-			Time_level = Mathf.CeilToInt (x);
+			Time_level = Mathf.CeilToInt (_playerUserController.StaminaTimer);
 
 			// Win ratio here is a percentage of wins over plays, so 3 wins in 4 plays gives 75.
 			// Plays is raised once in Start before any win, so it is at least 1 by the time a
 			// level is finished.
-			float winratio = ((eachcount * 1f) / (playcountss * 1f) * 100f);
+			float winratio = ((wins * 1f) / (plays * 1f) * 100f);
 			// The ratio is on a 0 to 100 scale, so this check only passes when wins are exactly
 			// one percent of plays.
 			if (winratio == 1) {
@@ -605,8 +604,8 @@ public class LevelManager : MonoBehaviour
 				PlayerPrefs.SetInt ("Level_winRatio", 0);
 			}
 
-			int crys = _scoreManager.scoreCount;
-			_scoreManager.crystalsLevelScore.text = "" + crys;
+			int crystalScore = _scoreManager.scoreCount;
+			_scoreManager.crystalsLevelScore.text = "" + crystalScore;
 			_scoreManager.powerupsLevelScore.text = "" + Powerups_level * 100;
 			_scoreManager.timeLevelScore.text = "" + Time_level * 30;
 
@@ -614,49 +613,49 @@ public class LevelManager : MonoBehaviour
 			// percent ratio gives (200 - 50) / 100 * 75 = 112.5, rounded up to 113. Revives can
 			// push it below zero, so it is clamped to 0.
 			float skillscore = ((Jumps_level * 10 - Revives_level * 50) / 100f * winratio);
-			int skll = Mathf.CeilToInt (skillscore);
-			if (skll < 0) {
-				skll = 0;
+			int skill = Mathf.CeilToInt (skillscore);
+			if (skill < 0) {
+				skill = 0;
 			}
 
-			_scoreManager.skillLevelScore.text = "" + skll;
+			_scoreManager.skillLevelScore.text = "" + skill;
 
 
 			// The total adds crystal score, 100 per power-up, 30 per whole second of the stamina
 			// timer and the skill score. For example 500 crystals, 2 power-ups, 12 seconds and 113
 			// skill gives 500 + 200 + 360 + 113 = 1173.
-			Score_level = crys + Powerups_level * 100 + Time_level * 30 + skll;
-			int totscorelevels = Mathf.CeilToInt (Score_level);
+			Score_level = crystalScore + Powerups_level * 100 + Time_level * 30 + skill;
+			int totalScore = Mathf.CeilToInt (Score_level);
 
 			if (PlayerPrefs.GetString ("tournament") == "true") {
 				Debug.Log("this is a tournament and I am submitting score");
-				StatsManager.THE_INSTANCE.GetComponent<AmazonTournament> ().SubmitMatchScore (totscorelevels);
+				StatsManager.THE_INSTANCE.GetComponent<AmazonTournament> ().SubmitMatchScore (totalScore);
 			} else {
 				Debug.Log("this is NOT tournament and I am NOT submitting score");
-				LevelsMap.CompleteLevel (currentLevel, intstarsCount);
+				LevelsMap.CompleteLevel (currentLevel, starsCount);
 			}
 
-			_scoreManager.finalScore .text= "" + totscorelevels;
-			int scor = PlayerPrefs.GetInt (currentLevelInfo + ".Score");
-			if (scor < totscorelevels) {
+			_scoreManager.finalScore .text= "" + totalScore;
+			int savedScore = PlayerPrefs.GetInt (currentLevelInfo + ".Score");
+			if (savedScore < totalScore) {
 				highscoreText.text = "High Score";
-				PlayerPrefs.SetInt (currentLevelInfo + ".Score", totscorelevels);
+				PlayerPrefs.SetInt (currentLevelInfo + ".Score", totalScore);
 
 			}
 
-			GameAnalytics.NewProgressionEvent (GAProgressionStatus.Complete, "Level", currentLevelString, totscorelevels);
+			GameAnalytics.NewProgressionEvent (GAProgressionStatus.Complete, "Level", currentLevelString, totalScore);
 
 		
 			// The overall score sums the saved per-level best scores for levels 1 to 24 only. A
 			// level counts toward the threshold once its saved score is not zero.
-			int TscoreCount = 0;
+			int overallScore = 0;
 			int levelsWithScoresCount = 0;
 			for (int levelNumberIndex = 1; levelNumberIndex < 25; levelNumberIndex++)
             {
 
 				string levelScoreKeyForIndex = string.Format("Level.{0:000}.Score", levelNumberIndex);
 				int levelScoreForIndex = PlayerPrefs.GetInt (levelScoreKeyForIndex);
-				TscoreCount = TscoreCount + levelScoreForIndex;
+				overallScore = overallScore + levelScoreForIndex;
 				if (levelScoreForIndex != 0)
                 {
 					levelsWithScoresCount++;
@@ -669,13 +668,13 @@ public class LevelManager : MonoBehaviour
 			if (levelsWithScoresCount >= 8)
             {
 				int oldHighscore = PlayerPrefs.GetInt("Score");
-				if (oldHighscore < TscoreCount)
+				if (oldHighscore < overallScore)
                 {
-					PlayerPrefs.SetInt("Score", TscoreCount);
+					PlayerPrefs.SetInt("Score", overallScore);
 
 					if (Social.localUser.authenticated)
                     {
-						StatsManager.post_highscore(TscoreCount);
+						StatsManager.post_highscore(overallScore);
 
 					}
 				}
@@ -805,20 +804,20 @@ public class LevelManager : MonoBehaviour
 	public void SkipLevel(int level)
 	{
 		Loader.SetActive (false);
-		string one = string.Empty;
-		string two = string.Empty;
+		string winsKey = string.Empty;
+		string starsKey = string.Empty;
 
 		// The key format uses the level argument but the currentLevelString text. Setting Wins and
 		// StarsCount to 1 marks the level as passed before going back to the map.
 		if (level < 10) {
-			one = "Level.00" + currentLevelString + ".Wins";
-			two = "Level.00" + currentLevelString + ".StarsCount";
+			winsKey = "Level.00" + currentLevelString + ".Wins";
+			starsKey = "Level.00" + currentLevelString + ".StarsCount";
 		} else {
-			one = "Level.0" + currentLevelString + ".Wins";
-			two = "Level.0" + currentLevelString + ".StarsCount";
+			winsKey = "Level.0" + currentLevelString + ".Wins";
+			starsKey = "Level.0" + currentLevelString + ".StarsCount";
 		}
-		PlayerPrefs.SetInt (one, 1);
-		PlayerPrefs.SetInt (two,1);
+		PlayerPrefs.SetInt (winsKey, 1);
+		PlayerPrefs.SetInt (starsKey,1);
 		CheckContinueGame ("mapSkip");
 		GameAnalytics.NewDesignEvent ("TS:level:skip", 1);
 	}
@@ -860,16 +859,15 @@ public class LevelManager : MonoBehaviour
 
 		PlayerPrefs.SetInt ("Jumps_level", Jumps_level);
 
-		int playcountss = PlayerPrefs.GetInt (currentLevelInfo + ".Plays");
-		int eachcount = PlayerPrefs.GetInt (currentLevelInfo + ".Wins");
+		int plays = PlayerPrefs.GetInt (currentLevelInfo + ".Plays");
+		int wins = PlayerPrefs.GetInt (currentLevelInfo + ".Wins");
 
-		eachcount++;
-		PlayerPrefs.SetInt (currentLevelInfo + ".Wins", eachcount);
+		wins++;
+		PlayerPrefs.SetInt (currentLevelInfo + ".Wins", wins);
 
-		float x = _playerUserController.StaminaTimer;
-		Time_level = Mathf.CeilToInt (x);
+		Time_level = Mathf.CeilToInt (_playerUserController.StaminaTimer);
 
-		float winratio = ((eachcount * 1f) / (playcountss * 1f) * 100f);
+		float winratio = ((wins * 1f) / (plays * 1f) * 100f);
 		if (winratio == 1) {
 			PlayerPrefs.SetInt ("Level_winRatio", 1);
 
@@ -877,31 +875,31 @@ public class LevelManager : MonoBehaviour
 			PlayerPrefs.SetInt ("Level_winRatio", 0);
 		}
 
-		int crys = _scoreManager.scoreCount;
-		_scoreManager.crystalsLevelScore.text = "" + crys;
+		int crystalScore = _scoreManager.scoreCount;
+		_scoreManager.crystalsLevelScore.text = "" + crystalScore;
 		_scoreManager.powerupsLevelScore.text = "" + Powerups_level * 100;
 		_scoreManager.timeLevelScore.text = "" + Time_level * 30;
 
 		float skillscore = ((Jumps_level * 10 - Revives_level * 50) / 100f * winratio);
-		int skll = Mathf.CeilToInt (skillscore);
-		if (skll < 0) {
-			skll = 0;
+		int skill = Mathf.CeilToInt (skillscore);
+		if (skill < 0) {
+			skill = 0;
 		}
 
-		_scoreManager.skillLevelScore.text = "" + skll;
+		_scoreManager.skillLevelScore.text = "" + skill;
 
 
-		Score_level = crys + Powerups_level * 100 + Time_level * 30 + skll;
-		int totscorelevels = Mathf.CeilToInt (Score_level);
-		_scoreManager.finalScore.text="" + totscorelevels;
-		int scor = PlayerPrefs.GetInt (currentLevelInfo + ".Score");
-		if (scor < totscorelevels) {
+		Score_level = crystalScore + Powerups_level * 100 + Time_level * 30 + skill;
+		int totalScore = Mathf.CeilToInt (Score_level);
+		_scoreManager.finalScore.text="" + totalScore;
+		int savedScore = PlayerPrefs.GetInt (currentLevelInfo + ".Score");
+		if (savedScore < totalScore) {
 			highscoreText.text = "High Score";
-			PlayerPrefs.SetInt (currentLevelInfo + ".Score", totscorelevels);
+			PlayerPrefs.SetInt (currentLevelInfo + ".Score", totalScore);
 
 		}
 
-		GameAnalytics.NewProgressionEvent (GAProgressionStatus.Complete, "Level", currentLevelString, totscorelevels);
+		GameAnalytics.NewProgressionEvent (GAProgressionStatus.Complete, "Level", currentLevelString, totalScore);
 
 	}
 
@@ -912,24 +910,23 @@ public class LevelManager : MonoBehaviour
 	/// </summary>
 	public void GetScore()
 	{
-		float x = _playerUserController.StaminaTimer;
-		Time_level = Mathf.CeilToInt (x);
+		Time_level = Mathf.CeilToInt (_playerUserController.StaminaTimer);
 
-		int eachcount = PlayerPrefs.GetInt (currentLevelInfo + ".Wins");
-		int playcountss = PlayerPrefs.GetInt (currentLevelInfo + ".Plays");
+		int wins = PlayerPrefs.GetInt (currentLevelInfo + ".Wins");
+		int plays = PlayerPrefs.GetInt (currentLevelInfo + ".Plays");
 
-		float winratio = ((eachcount * 1f) / (playcountss * 1f) * 100f);
+		float winratio = ((wins * 1f) / (plays * 1f) * 100f);
 
-		int crys = _scoreManager.scoreCount;
+		int crystalScore = _scoreManager.scoreCount;
 		float skillscore = ((Jumps_level * 10 - Revives_level * 50) / 100f * winratio);
-		int skll = Mathf.CeilToInt (skillscore);
-		if (skll < 0) {
-			skll = 0;
+		int skill = Mathf.CeilToInt (skillscore);
+		if (skill < 0) {
+			skill = 0;
 		}
-		Score_level = crys + Powerups_level * 100 + Time_level * 30 + skll;
-		int totscorelevels = Mathf.CeilToInt (Score_level);
+		Score_level = crystalScore + Powerups_level * 100 + Time_level * 30 + skill;
+		int totalScore = Mathf.CeilToInt (Score_level);
 
-		StatsManager.THE_INSTANCE.GetComponent<AmazonTournament> ().SubmitMatchScore (totscorelevels);
+		StatsManager.THE_INSTANCE.GetComponent<AmazonTournament> ().SubmitMatchScore (totalScore);
 	}
 
 

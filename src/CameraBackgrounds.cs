@@ -8,7 +8,7 @@ public class CameraBackgrounds : MonoBehaviour
 	public Transform[] backgrounds;
 	public float backgroundWidth;
 
-	public void UpdateBacgkrounds ()
+	public void UpdateBackgrounds ()
 	{
 		Transform behind = backgrounds [0];
 		Transform ahead = backgrounds [0];

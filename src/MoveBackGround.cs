@@ -21,11 +21,11 @@ camerabg = backgrounds.GetComponent<CameraBackgrounds>();
         {
             if(myRole.Equals("Front"))
             {
-                camerabg.UpdateBacgkrounds();
+                camerabg.UpdateBackgrounds();
             }
             else
                {
-                camerabg.UpdateBacgkrounds();
+                camerabg.UpdateBackgrounds();
                 }
         }
     }

@@ -36,7 +36,6 @@ public class TutorialActivator : MonoBehaviour
             // read as the main tip.
             GameObject childTip = tipTextGameObject.gameObject.transform.GetChild(tipID).gameObject;
             childTip.SetActive(true);
-            Text childTipText = childTip.GetComponent<Text>();
             // Started by name, so renaming Deactivate breaks this at runtime.
             StartCoroutine("Deactivate");
         }
@@ -45,7 +44,7 @@ public class TutorialActivator : MonoBehaviour
     {
         yield return new WaitForSeconds(4);
         // Hides the same child shown on entry, after four seconds.
-        GameObject maintip = tipTextGameObject.gameObject.transform.GetChild(tipID).gameObject;
-        maintip.SetActive(false);
+        GameObject childTip = tipTextGameObject.gameObject.transform.GetChild(tipID).gameObject;
+        childTip.SetActive(false);
     }
 }
